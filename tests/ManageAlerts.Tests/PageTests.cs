@@ -40,11 +40,46 @@ namespace ManageAlerts.Tests
                 .Select(m => m.Groups[1].Value + ";" + m.Groups[2].Value).ToList();
         }
 
+        // The rows of a GridView, as "cell;cell;...".
+        private static List<string> Rows(string page, string grid)
+        {
+            var table = Regex.Match(page, "<table[^>]* id=\"" + grid + "\".*?</table>", RegexOptions.Singleline).Value;
+            return Regex.Matches(table, "<tr>(.*?)</tr>", RegexOptions.Singleline)
+                .Select(r => string.Join(";", Regex.Matches(r.Value, "<td>(.*?)</td>").Select(c => c.Groups[1].Value)))
+                .Where(r => r != "").ToList();
+        }
+
         [Fact]
         public void OpeningThePageListsEveryListOfTheSite()
         {
             var site = XElement.Load(Path.Combine(HostFixture.Root, "stubs/host/Site.xml"));
             Assert.Equal(site.Elements("List").Select(l => l.Attribute("ID").Value + ";" + l.Attribute("Title").Value), Options(Get()));
+        }
+
+        [Fact]
+        public void ChoosingAListShowsItsAlerts()
+        {
+            var first = Get();
+            var lists = Options(first).ToDictionary(o => o.Split(';')[1], o => o.Split(';')[0]);
+            var page = PostBack(first, "Lists", "Lists", lists["Tasks"]);
+            Assert.Equal(new[] { "Tasks changed;Ana Lima;None;List", "Budget changed;Bruno Costa;Budget;Item" }, Rows(page, "Users"));
+            Assert.DoesNotContain("There isn't any Alert about this list", page);
+            page = PostBack(page, "Lists", "Lists", lists["Announcements"]);
+            Assert.Empty(Rows(page, "Users"));
+            Assert.Contains("There isn't any Alert about this list", page);
+            Assert.Equal(Options(first), Options(page));
+        }
+
+        [Theory]
+        [InlineData("CONTOSO\\ana", "Tasks changed;Tasks;None;List|Documents changed;Documents;None;List")]
+        [InlineData("CONTOSO\\carla", "")]
+        [InlineData("CONTOSO\\nobody", "")]
+        [InlineData("", "")]
+        public void ClickingLinksShowsTheUsersAlerts(string account, string rows)
+        {
+            var page = PostBack(Get(), "Links", "PeopleEditor1", account);
+            Assert.Equal(rows, string.Join("|", Rows(page, "AlertsGR")));
+            Assert.Equal(rows == "", page.Contains("There isn't any Alert about this user"));
         }
     }
 }

@@ -17,7 +17,7 @@ namespace ManageAlerts.Layouts.ManageAlerts
         protected void Page_Load(object sender, EventArgs e)
         {
             SPListCollection mylist = GetLists();
-            for (int i = 0; i < mylist.Count; i++)
+            for (int i = 0; !IsPostBack && i < mylist.Count; i++)
             {
                 Lists.Items.Add(new System.Web.UI.WebControls.ListItem(mylist[i].Title, mylist[i].ID.ToString()));
             }
