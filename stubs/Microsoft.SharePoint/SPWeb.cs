@@ -89,7 +89,8 @@ namespace Microsoft.SharePoint
     public enum SPAlertType
     {
         List,
-        Item
+        Item,
+        Custom
     }
 
     public class SPAlert

@@ -68,10 +68,25 @@ namespace ManageAlerts.Tests
             Assert.Empty(Rows(page, "Users"));
             Assert.Contains("There isn't any Alert about this list", page);
             Assert.Equal(Options(first), Options(page));
+            // Tasks is deleted while the page is open: an error, not a crash nor "no alerts".
+            var file = Path.Combine(HostFixture.Root, "stubs/host/Site.xml");
+            var text = File.ReadAllText(file);
+            try
+            {
+                File.WriteAllText(file, Regex.Replace(text, "<List [^>]+Tasks\" />", ""));
+                page = PostBack(first, "Lists", "Lists", lists["Tasks"]);
+            }
+            finally
+            {
+                File.WriteAllText(file, text);
+            }
+            Assert.Equal(Options(first), Options(page));
+            Assert.DoesNotContain("There isn't any Alert about this list", page);
         }
 
         [Theory]
         [InlineData("CONTOSO\\ana", "Tasks changed;Tasks;None;List|Documents changed;Documents;None;List")]
+        [InlineData("CONTOSO\\bruno", "Budget changed;Tasks;Budget;Item|Search results;None;None;Custom")]
         [InlineData("CONTOSO\\carla", "")]
         [InlineData("CONTOSO\\nobody", "")]
         [InlineData("", "")]

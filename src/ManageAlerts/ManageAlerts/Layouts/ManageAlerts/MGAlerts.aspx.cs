@@ -59,7 +59,7 @@ namespace ManageAlerts.Layouts.ManageAlerts
                 Users.DataSource = table;
                 Users.DataBind();
             }
-            else
+            else if (Attention.Text == string.Empty)
             {
                 Attention.Text = "There isn't any Alert about this list";
             }
@@ -69,7 +69,7 @@ namespace ManageAlerts.Layouts.ManageAlerts
         {
             List<string> Alertas = new List<string>();
             SPSite site = SPContext.Current.Site;
-            SPUser user = site.OpenWeb().Users[UserName];
+            SPUser user = SPContext.Current.Web.Users[UserName];
             SPAlertCollection alerts;
             alerts = user.Alerts;
             for (int j = 0; j < alerts.Count; j++)
@@ -86,7 +86,7 @@ namespace ManageAlerts.Layouts.ManageAlerts
                         Title = alerts[j].Title;
                     }
 
-                    if (null != alerts[j].User)
+                    if (null != alerts[j].List)
                     {
                         UserA = alerts[j].List.Title;
                     }
@@ -170,7 +170,7 @@ namespace ManageAlerts.Layouts.ManageAlerts
                 SPSite site = SPContext.Current.Site;
                 SPList list = SPContext.Current.Web.Lists[new Guid(Lists.SelectedItem.Value)];
                 string lname = list.Title;
-                SPWeb site1 = site.OpenWeb();
+                SPWeb site1 = SPContext.Current.Web;
                 SPAlertCollection myalert;
                 myalert = site1.Alerts;
                 n = site1.Alerts.Count;
@@ -179,7 +179,7 @@ namespace ManageAlerts.Layouts.ManageAlerts
                 string[] resp = new string[n];
                 for (int i = 0; i < site1.Alerts.Count; i++)
                 {
-                    if (site1.Alerts[i].List.Title.Equals(lname))
+                    if (null != site1.Alerts[i].List && site1.Alerts[i].List.Title.Equals(lname))
                     {
                         string Title ="None";
                         string User ="None";    
@@ -214,7 +214,8 @@ namespace ManageAlerts.Layouts.ManageAlerts
             }
             catch (Exception e)
             {
-                string[] NullAlert = { e.Message + n };
+                string[] NullAlert = { };
+                Attention.Text = e.Message + n;
                 return NullAlert;
             }
         }
