@@ -75,7 +75,7 @@ namespace ManageAlerts.Layouts.ManageAlerts
             for (int j = 0; j < alerts.Count; j++)
             {
                 string Title="None";
-                string UserA="None";
+                string ListT="None";
                 string ItemT="None";
                 string AlertType="None";
                 if (null != alerts[j])
@@ -88,7 +88,7 @@ namespace ManageAlerts.Layouts.ManageAlerts
 
                     if (null != alerts[j].List)
                     {
-                        UserA = alerts[j].List.Title;
+                        ListT = alerts[j].List.Title;
                     }
 
                     if (null != alerts[j].Item)
@@ -101,7 +101,7 @@ namespace ManageAlerts.Layouts.ManageAlerts
                 }
 
 
-                string alert = Title + ";" + UserA + ";" + ItemT + ";" + AlertType;
+                string alert = Title + ";" + ListT + ";" + ItemT + ";" + AlertType;
                 Alertas.Add(alert);
             }
             return Alertas.ToArray();
