@@ -68,7 +68,6 @@ namespace ManageAlerts.Layouts.ManageAlerts
         public string[] GetAlertByUser(string UserName)
         {
             List<string> Alertas = new List<string>();
-            SPSite site = SPContext.Current.Site;
             SPUser user = SPContext.Current.Web.Users[UserName];
             SPAlertCollection alerts;
             alerts = user.Alerts;
@@ -167,16 +166,12 @@ namespace ManageAlerts.Layouts.ManageAlerts
             try
             {
                 List<string> Alerts = new List<string>();
-                SPSite site = SPContext.Current.Site;
                 SPList list = SPContext.Current.Web.Lists[new Guid(Lists.SelectedItem.Value)];
                 string lname = list.Title;
                 SPWeb site1 = SPContext.Current.Web;
-                SPAlertCollection myalert;
-                myalert = site1.Alerts;
                 n = site1.Alerts.Count;
 
 
-                string[] resp = new string[n];
                 for (int i = 0; i < site1.Alerts.Count; i++)
                 {
                     if (null != site1.Alerts[i].List && site1.Alerts[i].List.Title.Equals(lname))
